@@ -91,6 +91,29 @@ public class Level : MonoBehaviour
 
     public void LateUpdate()
     {
+        if(zSortDivisor <= 0)
+        {
+            return;
+        }
+
+        foreach(Transform sorted in zSortedTransforms)
+        {
+            // Destroyed transforms stay in the list and are passed over.
+            if(!sorted)
+            {
+                continue;
+            }
+
+            // Each transform keeps the z it had when first sorted, plus its y scaled down.
+            if(!initialZs.ContainsKey(sorted))
+            {
+                initialZs[sorted] = sorted.position.z;
+            }
+
+            Vector3 pos = sorted.position;
+            pos.z = initialZs[sorted] + pos.y / zSortDivisor;
+            sorted.position = pos;
+        }
     }
 
     public void Win()

@@ -53,6 +53,10 @@ public class VoiceBubbleView : MonoBehaviour
     #endregion
     #region Properties
     public bool TextIsFlipped { set {
+            // The bubble is mirrored with its speaker, so the text mirrors back to read the right way round.
+            Vector3 scale = bubbleText.transform.localScale;
+            scale.x = Mathf.Abs(scale.x) * (value ? -1 : 1);
+            bubbleText.transform.localScale = scale;
         } }
     #endregion
 }
