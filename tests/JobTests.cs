@@ -168,6 +168,7 @@ public class JobTests : Play
         Assert.Equal(Vector2.zero, Find<PlayerController>().GetComponent<Mover>().Velocity);
         Assert.Contains("I have fallen...", Output);
         Assert.Contains("Sound: LoseDrone", Output);
+        Assert.Contains("Sound: KnightDeath", Output);
     }
 
     [Fact]
@@ -220,6 +221,7 @@ public class JobTests : Play
     public void LevelSelectShowsTheLevelsAndStartsAnUnlockedOneThroughTheBootstrapper()
     {
         Star.SetMaximumStarCount(0, 2);
+        World.LevelToLoad = 1;
         Load("LevelSelectScene");
 
         Assert.Contains("Text on LevelButton1/Number: 1", Output);
