@@ -15,7 +15,7 @@ public static class Scenes
     {
         Engine.AddScene("BootstrapperScene", Bootstrapper);
         Engine.AddScene("Level0", () => Level(new Vector2(0, 4), new Vector2(4, 4), new Vector2(-2, -3.5f), new Vector2(2, -3.5f)));
-        Engine.AddScene("Level1", () => Level(new Vector2(-2, 0.9f), new Vector2(3, 3), new Vector2(5, 2.5f), new Vector2(5, 5)));
+        Engine.AddScene("Level1", () => Level(new Vector2(-2, 0.9f), new Vector2(9, -5), new Vector2(5, 2.5f), new Vector2(5, 5)));
         Engine.AddScene("LevelSelectScene", LevelSelect);
         Engine.AddScene("WonGameScene", WonGame);
     }

@@ -161,7 +161,7 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>()
         {
-            return Engine.Hierarchy(this).Where(o => o.activeInHierarchy || o.isAsset).SelectMany(o => o.components).OfType<T>().ToArray();
+            return Engine.Hierarchy(this).Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToArray();
         }
 
         public void SendMessage(string methodName)

@@ -20,7 +20,7 @@ namespace UnityEngine
 
         static bool IsSerializableStruct(Type type)
         {
-            return type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.Attributes.HasFlag(TypeAttributes.Serializable);
+            return type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.IsDefined(typeof(SerializableAttribute), false);
         }
 
         /// <summary>Null arrays, lists and strings become empty, as loading leaves none null.</summary>
