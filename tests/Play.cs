@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -52,13 +51,4 @@ public abstract class Play : IDisposable
 
     protected static Transform Knight { get { return Find<KnightController>().transform; } }
 
-    protected static T Field<T>(object target, string name)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (field != null) return (T)field.GetValue(target);
-        }
-        throw new ArgumentException(name);
-    }
 }
