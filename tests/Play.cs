@@ -50,5 +50,4 @@ public abstract class Play : IDisposable
     protected static Transform Player { get { return Find<PlayerController>().transform; } }
 
     protected static Transform Knight { get { return Find<KnightController>().transform; } }
-
 }
