@@ -66,9 +66,9 @@ public class AmbientAudioPlayer : MonoBehaviour
 
     public void StopPlayingSounds()
     {
-        // Any pending Invoke still fires, but PlaySound returns at once and does not reschedule,
-        // which ends the chain.
+        // Drops the pending Invoke, so a BeginPlayingSounds before it was due starts the only chain.
         IsPlayingSounds = false;
+        CancelInvoke("PlaySound");
     }
 
     public void PlaySound()

@@ -40,6 +40,8 @@ public class MusicController : MonoBehaviour
 
 	public void Play (AudioClip music, float crossFadeTime)
 	{		
+		// A new request replaces any clip still queued by an earlier crossfade.
+		swapToClip = null;
 		audioSource.loop = true;
 		
 		RefreshVolume();
@@ -94,6 +96,7 @@ public class MusicController : MonoBehaviour
 	
 	public void Stop (float fadeOutTime)
 	{
+		swapToClip = null;
 		FadeOut(fadeOutTime);
 	}
 	

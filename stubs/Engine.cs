@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static int building;
         internal static string activeScene = "";
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        static readonly List<(float due, Object owner, Action call)> scheduled = new List<(float, Object, Action)>();
+        static readonly List<(float due, Object owner, Action call, string invoked)> scheduled = new List<(float, Object, Action, string)>();
         static string pendingScene;
         static int frame;
 
@@ -183,9 +183,14 @@ namespace UnityEngine
             }
         }
 
-        internal static void Schedule(float delay, Object owner, Action call)
+        internal static void Schedule(float delay, Object owner, Action call, string invoked = null)
         {
-            scheduled.Add((Time.time + delay, owner, call));
+            scheduled.Add((Time.time + delay, owner, call, invoked));
+        }
+
+        internal static void CancelInvoke(Object owner, string invoked)
+        {
+            scheduled.RemoveAll(s => ReferenceEquals(s.owner, owner) && s.invoked == invoked);
         }
 
         static void RunScheduled()

@@ -104,8 +104,11 @@ namespace UnityEngine
         /// <summary>Calls the method of this name after the delay, unless this is destroyed first.</summary>
         public void Invoke(string methodName, float time)
         {
-            Engine.Schedule(time, this, () => Messages.Send(this, methodName));
+            Engine.Schedule(time, this, () => Messages.Send(this, methodName), methodName);
         }
+
+        /// <summary>Drops this behaviour's pending Invokes of the method of this name.</summary>
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
     }
 
     public sealed class GameObject : Object

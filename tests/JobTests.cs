@@ -326,6 +326,14 @@ public class JobTests : Play
         music.Stop();
         Frames(31);
         Assert.False(source.isPlaying);
+
+        // Stop during a crossfade drops the clip it was fading to.
+        music.Play(first, 0);
+        music.Play(second);
+        Frames(10);
+        music.Stop();
+        Frames(31);
+        Assert.False(source.isPlaying);
     }
 
     [Fact]

@@ -197,6 +197,15 @@ public class RuleTests : Play
         Frames(15);
         Assert.True(source.isPlaying);
         Assert.Equal(1, source.volume, 2);
+
+        // Fading back in drops the clip a crossfade was fading to, so a later fade out ends the music.
+        music.Play(new AudioClip("Other"));
+        Frames(10);
+        music.Play(clip);
+        Frames(31);
+        music.FadeOut(0.5f);
+        Frames(31);
+        Assert.False(source.isPlaying);
     }
 
     [Fact]
