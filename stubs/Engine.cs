@@ -201,8 +201,7 @@ namespace UnityEngine
                 if (due.Count == 0) return;
                 foreach (var s in due)
                 {
-                    scheduled.Remove(s);
-                    if (s.owner) s.call();
+                    if (scheduled.Remove(s) && s.owner) s.call();
                 }
             }
         }
