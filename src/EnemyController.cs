@@ -95,7 +95,6 @@ public class EnemyController : MonoBehaviour
         // The axis is not normalized, so pull grows with distance. At 2 units away with
         // acceleration 3, velocity gains 6 × deltaTime this frame.
         var axis = moveTo - (Vector2)transform.position;
-        var speed = mover.InitialSpeed;
         // Clamped to maxSpeed, so the default maxSpeed of 0 keeps the enemy still.
         var newVelocity = (Vector2)Vector3.ClampMagnitude(mover.Velocity + axis * accelerationSpeed * Time.deltaTime, maxSpeed);
         mover.SetVelocity(newVelocity);

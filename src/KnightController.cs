@@ -203,7 +203,7 @@ public class KnightController : MoverModifier
 			mover.Position,
 			circleCollider.radius,
 			circleCastResults,
-			(int)stoppingLayerMask
+			stoppingLayerMask
 		);
 		return possibleStopCollidersCount > 0;
 	}
@@ -263,7 +263,7 @@ public class KnightController : MoverModifier
 				raycastDir,
 				raycastResults,
 				avoidedRadius,
-				(int)avoidedLayerMask
+				avoidedLayerMask
 			);
 			if (raycastResultCount > 0)
 			{
@@ -279,8 +279,8 @@ public class KnightController : MoverModifier
 			}
 			Debug.DrawLine
 			(
-				(Vector3)mover.Position,
-				(Vector3)(mover.Position + raycastDir * avoidedRadius),
+				mover.Position,
+				mover.Position + raycastDir * avoidedRadius,
 				(raycastResultCount > 0 ? Color.red : Color.green)
 			);
 		}
@@ -324,7 +324,7 @@ public class KnightController : MoverModifier
 			mover.Position,
 			radius, 
 			circleCastResults,
-			(int)layerMask
+			layerMask
 		);
 
 		Collider2D result = null;
@@ -345,7 +345,7 @@ public class KnightController : MoverModifier
 					mover.Position,
 					targetDirection.normalized,
 					distance,
-					(int)blockAttractionAndRepulsionThroughLayerMask
+					blockAttractionAndRepulsionThroughLayerMask
 				);
 				// A target behind a blocking collider is skipped, leaving a farther visible one
 				// eligible.
@@ -367,11 +367,9 @@ public class KnightController : MoverModifier
 		float speed
 	)
 	{
-		float initialSpeed = mover.InitialSpeed;
 		var dir = (targetPos - originPos).normalized;
 		// Turning adds speed * deltaTime along dir, and the result never exceeds the mover's
 		// initial speed.
-		vel = Vector3.ClampMagnitude(vel + dir * speed * Time.deltaTime, initialSpeed);
-		return vel;
+		return Vector3.ClampMagnitude(vel + dir * speed * Time.deltaTime, mover.InitialSpeed);
 	}
 }

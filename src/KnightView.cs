@@ -203,7 +203,7 @@ public class KnightView : CharacterView
 			return;
 
 		// Winning cuts the intro short so it does not talk over the win line.
-		if (HasWon == true)
+		if (HasWon)
 		{
 			introEmoteStep = IntroEmoteStep.Complete;
 			return;

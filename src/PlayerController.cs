@@ -59,7 +59,7 @@ public class PlayerController : MonoBehaviour
 		if (_isWinning)
 			return;
 
-		mover.SetVelocity(new Vector2(0, 0));
+		mover.SetVelocity(Vector2.zero);
 		inputController.AllowInput = false;
 		view.HasWon = true;
 		_isWinning = true;
@@ -67,7 +67,7 @@ public class PlayerController : MonoBehaviour
 
 	public void Lose ()
 	{
-		mover.SetVelocity(new Vector2(0, 0));
+		mover.SetVelocity(Vector2.zero);
 		inputController.AllowInput = false;
 	}
 
@@ -129,8 +129,6 @@ public class PlayerController : MonoBehaviour
 
 	protected void ApplyVelocity (Vector2 direction, float speed)
 	{
-		float initialSpeed = mover.InitialSpeed;
-		
 		// Unlike the knight, the cap is maxSpeed, not the mover's initial speed.
 		Vector2 setVel = Vector3.ClampMagnitude(mover.Velocity + direction * speed * Time.deltaTime, maxSpeed);
 		mover.SetVelocity(setVel);
@@ -162,7 +160,7 @@ public class PlayerController : MonoBehaviour
 			mover.Position,
 			radius, 
 			circleCastResults,
-			(int)layerMask	
+			layerMask
 		);
 			
 

@@ -92,7 +92,7 @@ public class PlayerView : CharacterView
 		if (emotes.wonLevel.Length == 0)
 			return;
 
-		int i = UnityEngine.Random.Range(0, emotes.wonLevel.Length);
+		int i = Random.Range(0, emotes.wonLevel.Length);
 		var selectedEmote = emotes.wonLevel[i];
 		voiceBubbleView.SetText(selectedEmote.text);
 		Sounds.Play(selectedEmote.audio, audioSource);
