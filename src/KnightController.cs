@@ -328,16 +328,16 @@ public class KnightController : MoverModifier
 		);
 
 		Collider2D result = null;
-		float resultDistance = 0f;
+		float resultDistanceSqr = 0f;
 		for (int i = 0; i < circleCastResultsCount; i++)
 		{
-			var targetStopCollider = circleCastResults[i];
+			var targetCollider = circleCastResults[i];
 			var targetDirection = 
-				(Vector2)targetStopCollider.transform.position - mover.Position;
+				(Vector2)targetCollider.transform.position - mover.Position;
 			float distanceSqr = targetDirection.sqrMagnitude;
 			// Squared distances are compared to avoid a square root per candidate; the root is
 			// taken only for the line-of-sight ray.
-			if (result == null || distanceSqr < resultDistance)
+			if (result == null || distanceSqr < resultDistanceSqr)
 			{
 				float distance = Mathf.Sqrt(distanceSqr);
 				var raycast = Physics2D.Raycast
@@ -351,8 +351,8 @@ public class KnightController : MoverModifier
 				// eligible.
 				if (!raycast)
 				{
-					resultDistance = distanceSqr;
-					result = targetStopCollider;
+					resultDistanceSqr = distanceSqr;
+					result = targetCollider;
 				}
 			}
 		}

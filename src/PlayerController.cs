@@ -165,17 +165,17 @@ public class PlayerController : MonoBehaviour
 			
 
 		Collider2D result = null;
-		float resultDistance = 0f;
+		float resultDistanceSqr = 0f;
 		for (int i = 0; i < circleCastResultsCount; i++)
 		{
-			var targetStopCollider = circleCastResults[i];
+			var targetCollider = circleCastResults[i];
 			float distanceSqr = 
-				(mover.Position - (Vector2)targetStopCollider.transform.position).sqrMagnitude;
+				(mover.Position - (Vector2)targetCollider.transform.position).sqrMagnitude;
 			// Nearest by squared distance with no line-of-sight check, unlike the knight.
-			if (result == null || distanceSqr < resultDistance)
+			if (result == null || distanceSqr < resultDistanceSqr)
 			{
-				resultDistance = distanceSqr;
-				result = targetStopCollider;
+				resultDistanceSqr = distanceSqr;
+				result = targetCollider;
 			}
 		}
 		return result;
